@@ -1,10 +1,8 @@
-using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System;
-using UnityEngine.Audio;
 public class GameManager : MonoBehaviour
 {
     public static int PositionsLost = 0;
