@@ -208,7 +208,12 @@ public class GameManager : MonoBehaviour
     }
     void SetNames()
     {
-
+        names.Shuffle();
+        Enemy[] rivals = FindObjectsOfType<Enemy>();
+        for (int i = 0; i < rivals.Length; i++)
+        {
+            rivals[i].transform.GetChild(2).GetChild(1).GetComponent<Text>().text = names[i];
+        }
     }
     void SetCurrentPostion()
     {
