@@ -40,7 +40,7 @@ public class ShopTests
             }
             if (box == 0)
             {
-                Play.Press("box", "0");
+                loot.SelectButton(0);
                 Assert.True(Play.Shown("LootKey 1"));
                 Assert.Equal(coins + gained, PlayerPrefs.GetInt("Coins"));
             }
