@@ -130,6 +130,11 @@ public static class Scenes
             Pattern("Pattern 3", prefabs, 0, 15, 0, 2.5f, 25, 0),
             Pattern("Pattern 4", prefabs, 0, 25, 0, 3, 15, 0)
         };
+        Transform course = game.Patterns[1].transform;
+        Box("Slide", course, new Vector3(0, 0.75f, 8), new Vector3(16, 1.5f, 0.5f), true).gameObject.layer = 12;
+        Box("Building Wall", course, new Vector3(1.4f, 2, 18), new Vector3(1.2f, 4, 8));
+        Box("JumpBoost", course, new Vector3(0, 0.5f, 36), new Vector3(16, 1, 0.5f), true).gameObject.layer = 11;
+        Box("billboard_mesh", course, new Vector3(0, 1, 42), new Vector3(16, 2, 0.5f), true);
 
         Transform previews = Make("Previews", null, 100, 0, 0).transform;
         GameObject[] previewModels = Many(Skins, i => Model("Preview " + i, previews));

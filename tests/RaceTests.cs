@@ -108,7 +108,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void PlayerRunsJumpsTheGapAndClimbs()
+    public void PlayerJumpsClimbsRunsAlongAWallAndSpeedsUp()
     {
         Play.Start();
         Play.Press("play");
@@ -118,13 +118,17 @@ public class RaceTests
 
         Play.Start(("LevelNo", 2));
         Play.Press("play");
-        float highest = 0;
-        for (int i = 0; i < 1000 && Time.timeScale > 0; i++)
+        Player player = Object.FindObjectOfType<Player>();
+        HashSet<string> seen = new HashSet<string>();
+        for (int i = 0; i < 1500 && Time.timeScale > 0; i++)
         {
             EngineLoop.Frame();
-            highest = System.Math.Max(highest, Play.Player.position.y);
+            Animator animator = player.player.GetComponent<Animator>();
+            seen.UnionWith(new[] { "Wall Run R", "Climb", "On Air" }.Where(animator.GetBool));
         }
-        Assert.True(highest > 1.9f);
+        Assert.Equal(new[] { "Climb", "On Air", "Wall Run R" }, seen.OrderBy(state => state));
+        Assert.True(player.Speedup.isPlaying);
+        Assert.True(player.player.GetComponent<Animator>().GetFloat("Move") >= 3);
         Assert.True(Play.Shown("WinPanel"));
     }
 
