@@ -48,7 +48,7 @@ public static class Program
         switch (words[0])
         {
             case "play": Press("PlayButton", () => game.OffScripts(true)); break;
-            case "wait": EngineLoop.Run(float.Parse(argument, CultureInfo.InvariantCulture)); break;
+            case "wait": float seconds; float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds); EngineLoop.Run(seconds); break;
             case "restart": Press(GameObject.Find("RestartButton") ? "RestartButton" : "ContinueButton", game.Restart); break;
             case "skip": Press("SkipButton", game.Skip); break;
             case "loot": Press("LootButton", loot.GetMyLoot); break;
