@@ -133,7 +133,7 @@ namespace UnityEngine
                 bool inside = Physics.Overlap(bMin, bMax, tMin, tMax, 0);
                 if (inside && triggers.Add(trigger))
                 {
-                    Tell("OnTriggerEnter", trigger);
+                    gameObject.Tell("OnTriggerEnter", trigger);
                 }
                 else if (!inside)
                 {
@@ -142,20 +142,12 @@ namespace UnityEngine
             }
             foreach (Collider left in ground.Where(c => !stoodOn.Contains(c)).ToList())
             {
-                Tell("OnCollisionExit", new Collision(left));
+                gameObject.Tell("OnCollisionExit", new Collision(left));
             }
             ground = stoodOn;
         }
 
-        void Tell(string message, object argument)
-        {
-            foreach (MonoBehaviour script in gameObject.components.OfType<MonoBehaviour>().ToList())
-            {
-                script.Message(message, argument);
-            }
-        }
-
-        static float Get(Vector3 v, int axis)
+        internal static float Get(Vector3 v, int axis)
         {
             return axis == 0 ? v.x : axis == 1 ? v.y : v.z;
         }
@@ -188,10 +180,8 @@ namespace UnityEngine
                 float near = 0, far = maxDistance;
                 for (int a = 0; a < 3 && near <= far; a++)
                 {
-                    float o = a == 0 ? origin.x : a == 1 ? origin.y : origin.z;
-                    float d = a == 0 ? direction.x : a == 1 ? direction.y : direction.z;
-                    float lo = a == 0 ? min.x : a == 1 ? min.y : min.z;
-                    float hi = a == 0 ? max.x : a == 1 ? max.y : max.z;
+                    float o = Rigidbody.Get(origin, a), d = Rigidbody.Get(direction, a);
+                    float lo = Rigidbody.Get(min, a), hi = Rigidbody.Get(max, a);
                     if (Math.Abs(d) < 1e-8f)
                     {
                         if (o < lo || o > hi)
