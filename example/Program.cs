@@ -49,18 +49,18 @@ public static class Program
         {
             case "play": Press("PlayButton", () => game.OffScripts(true)); break;
             case "wait": float seconds; float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds); EngineLoop.Run(seconds); break;
-            case "restart": Press(GameObject.Find("RestartButton") ? "RestartButton" : "ContinueButton", game.Restart); break;
-            case "skip": Press("SkipButton", game.Skip); break;
-            case "loot": Press("LootButton", loot.GetMyLoot); break;
-            case "instantloot": Press("InstantLootButton", loot.GetInstanLoot); break;
+            case "restart": Press(GameObject.Find("RestartButton") ? "RestartButton" : "ContinueButton", () => game.Restart()); break;
+            case "skip": Press("SkipButton", () => game.Skip()); break;
+            case "loot": Press("LootButton", () => loot.GetMyLoot()); break;
+            case "instantloot": Press("InstantLootButton", () => loot.GetInstanLoot()); break;
             case "box": Press("Box " + number, () => loot.SelectButton(number)); break;
-            case "morekeys": Press("MoreKeysButton", loot.GetThreeReward); break;
-            case "back": Press("BackButton", loot.Back); break;
-            case "shop": Press("ShopButton", shop.ShopPanelOn); break;
+            case "morekeys": Press("MoreKeysButton", () => loot.GetThreeReward()); break;
+            case "back": Press("BackButton", () => loot.Back()); break;
+            case "shop": Press("ShopButton", () => shop.ShopPanelOn()); break;
             case "skin": Press("Skin " + number, () => shop.SelectCh(number)); break;
             case "trail": Press("Trail " + number, () => shop.SelectTrail(number)); break;
-            case "outfits": Press("OutfitsButton", shop.SelectOutfits); break;
-            case "trails": Press("TrailsButton", shop.Selecttrails); break;
+            case "outfits": Press("OutfitsButton", () => shop.SelectOutfits()); break;
+            case "trails": Press("TrailsButton", () => shop.Selecttrails()); break;
             case "rate": Press("RateButton", () => shop.RateUs(argument)); break;
             case "key":
                 KeyCode key;

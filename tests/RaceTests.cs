@@ -140,6 +140,16 @@ public class RaceTests
         Play.Player.position = new Vector3(0, -6, 31.5f);
         EngineLoop.Frame();
         Assert.True(Vector3.Distance(new Vector3(0, 1, 34), Play.Player.position) < 0.5f);
+
+        // Mid-jump, over the fog's last metre beside the last roof, where nothing lies ahead below.
+        Player player = Object.FindObjectOfType<Player>();
+        for (int i = 0; i < 500 && !player.player.GetComponent<Animator>().GetBool("On Air"); i++)
+        {
+            EngineLoop.Frame();
+        }
+        Play.Player.position = new Vector3(12, -5.8f, Play.Game.FinishLine.transform.position.z + 4.5f);
+        EngineLoop.Frame();
+        Assert.True(Play.Player.position.y > 0);
     }
 
     [Fact]
@@ -194,6 +204,10 @@ public class RaceTests
         rival1.position = new Vector3(spawns.GetChild(1).position.x, -6, spawns.GetChild(1).position.z - 2);
         EngineLoop.Frame();
         Assert.True(Vector3.Distance(spawns.GetChild(1).position, rival1.position) < 0.5f);
+        rival1.position = new Vector3(12, -3, Play.Game.FinishLine.transform.position.z + 4.5f);
+        rival1.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        EngineLoop.Run(3);
+        Assert.True(rival1.position.y > 0);
     }
 
     [Fact]

@@ -47,6 +47,7 @@ public class Player : MonoBehaviour
         ChangeCH();
         height = transform.position.y;
         player = gameObject.transform.GetChild(0).GetChild(1).gameObject;
+        _animator = player.GetComponent<Animator>();
         _rigidbody = GetComponent<Rigidbody>();
         
     }
@@ -63,6 +64,7 @@ public class Player : MonoBehaviour
         Physics.IgnoreLayerCollision(8, 8);
         RaycastHit hit;
         RaycastHit hit1;
+        RaycastHit hitAhead;
         
         if (Physics.Raycast(transform.position,Vector3.forward,out hit1, 200))
         {
@@ -168,7 +170,7 @@ public class Player : MonoBehaviour
                 }
                 Jump();
             }
-            else if(Physics.Raycast(new Vector3(transform.position.x,transform.position.y, transform.position.z + 1), -Vector3.up, out hit, 200) && Onetime && _animator.GetBool("On Air") && Vector3.Distance(new Vector3(transform.position.x, transform.position.y, transform.position.z+ 1), hit.point) < 1)
+            else if(Physics.Raycast(new Vector3(transform.position.x,transform.position.y, transform.position.z + 1), -Vector3.up, out hitAhead, 200) && Onetime && _animator.GetBool("On Air") && Vector3.Distance(new Vector3(transform.position.x, transform.position.y, transform.position.z+ 1), hitAhead.point) < 1)
             {
                 transform.position = new Vector3(transform.position.x,transform.position.y, transform.position.z+ 0.02f);
                 _rigidbody.AddForce(transform.up * 200 * Time.deltaTime);

@@ -39,7 +39,7 @@ public class Enemy : MonoBehaviour
             return;
         }
         Physics.IgnoreLayerCollision(8,8, true);
-        RaycastHit hit, hit2;
+        RaycastHit hit, hit2, hitAhead;
         if (Physics.Raycast(transform.position, Vector3.forward, out hit2, 200))
         {
             if(NameContains("Building", hit2.collider.transform) && Vector3.Distance(transform.position, hit2.point) <3 && Vector3.Distance(transform.position, hit2.point) > 1)
@@ -101,7 +101,7 @@ public class Enemy : MonoBehaviour
                 JumpCheckForward = false;
                 Jump();
             }
-            else if (Physics.Raycast(new Vector3(transform.position.x, transform.position.y, transform.position.z + 1), Vector3.down, out hit, 200) && _animator.GetBool("On Air") && Vector3.Distance(new Vector3(transform.position.x, transform.position.y, transform.position.z + 1), hit.point) < 1)
+            else if (Physics.Raycast(new Vector3(transform.position.x, transform.position.y, transform.position.z + 1), Vector3.down, out hitAhead, 200) && _animator.GetBool("On Air") && Vector3.Distance(new Vector3(transform.position.x, transform.position.y, transform.position.z + 1), hitAhead.point) < 1)
             {
                 transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + 0.02f);
                 _rigidbody.AddForce(transform.up * 200 * Time.deltaTime);
