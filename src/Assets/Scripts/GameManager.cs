@@ -39,7 +39,7 @@ public class GameManager : MonoBehaviour
     public List<GameObject> TotalPlayer = new List<GameObject>();
     List<float> distance = new List<float>();
     List<float> tempdistance = new List<float>();
-    int Playerindex = 1;
+    int PlayerPosition = 1;
     string[] names = {"DANIEL", "JAMES", "EMILY", "JACK", "CONOR","AMELIA", "ADAM", "LIAM", "NOAH", "EMMA", "MIA",
     "ANNA", "OLIVIA", "CILLIAN", "HANNAH", "OLIVER", "SOPHIE", "AOIFE", "HARRY", "CHARLIE", "GRACE", "AVA", "FINN",
     "LILY", "FIONN", "PATRICK", "CHLOE", "DAVID", "LUKE", "MICHAEL", "CIAN", "SARAH", "DYLAN", "ELLA", "LUCY", "ALEX",
@@ -88,8 +88,8 @@ public class GameManager : MonoBehaviour
         {
             Enemies.SetActive(false);
             ChasedEnemy.SetActive(false);
-            GameObject pattern11 = Instantiate(Patterns[1], PatternPosition.transform, false);
-            FinishLine.transform.position = pattern11.transform.Find("END").gameObject.transform.position;
+            GameObject pattern = Instantiate(Patterns[1], PatternPosition.transform, false);
+            FinishLine.transform.position = pattern.transform.Find("END").gameObject.transform.position;
             FinishLineBuildings.transform.position = FinishLine.transform.position;
         }
         else
@@ -221,11 +221,11 @@ public class GameManager : MonoBehaviour
         tempdistance.Clear();
         TotalPlayer.Clear();
 
-        Enemy[] chased = FindObjectsOfType<Enemy>();
+        Enemy[] rivals = FindObjectsOfType<Enemy>();
 
-        for (int i = 0; i < chased.Length; i++)
+        for (int i = 0; i < rivals.Length; i++)
         {
-            TotalPlayer.Add(chased[i].gameObject);
+            TotalPlayer.Add(rivals[i].gameObject);
         }
         TotalPlayer.Add(player.gameObject);
         for (int i = 0; i < TotalPlayer.Count; i++)
@@ -242,7 +242,7 @@ public class GameManager : MonoBehaviour
             if (TotalPlayer[index].transform.name == "Player")
             {
                 PlayerPositiontext.text = "" + position;
-                Playerindex = position;
+                PlayerPosition = position;
                 if (position == 1)
                 {
                     player.transform.GetChild(0).GetChild(0).gameObject.SetActive(true);
@@ -302,14 +302,14 @@ public class GameManager : MonoBehaviour
         UnityEngine.Camera.main.transform.parent.GetComponent<CameraFollow>().enabled = false;
         UnityEngine.Camera.main.transform.parent.transform.position = new Vector3(player.transform.position.x + 1.7f, player.transform.position.y - 4, UnityEngine.Camera.main.transform.parent.transform.position.z);
         UnityEngine.Camera.main.transform.parent.GetComponent<Animator>().enabled = true;
-        FinatPositionText.text = "" + Playerindex;
+        FinatPositionText.text = "" + PlayerPosition;
         AndroidInterface.Instance.GameFinish();
-        if (Playerindex == 1)
+        if (PlayerPosition == 1)
         {
             PlayerPrefs.SetInt("LevelNo", PlayerPrefs.GetInt("LevelNo") + 1);
             LostLevel = false;
             completeparticle.Play();
-            FinatPositionText.text = " " + Playerindex;
+            FinatPositionText.text = " " + PlayerPosition;
             WinPanel.SetActive(true);
             FinalThText.text = "ST";
             if(PlayerPrefs.GetInt("Keys") == 0)
@@ -350,11 +350,11 @@ public class GameManager : MonoBehaviour
         else
         {
             LostLevel = true;
-            if (Playerindex == 2)
+            if (PlayerPosition == 2)
             {
                 FinalThText.text = "ND";
             }
-            else if (Playerindex == 3)
+            else if (PlayerPosition == 3)
             {
                 FinalThText.text = "RD";
             }
@@ -362,7 +362,7 @@ public class GameManager : MonoBehaviour
             {
                 FinalThText.text = "TH";
             }
-            if (Playerindex == 10)
+            if (PlayerPosition == 10)
             {
                 FinalThText.transform.position = new Vector3(FinalThText.transform.position.x + 40, FinalThText.transform.position.y, FinalThText.transform.position.z);
                 FinalPlaceText.transform.position = new Vector3(FinalPlaceText.transform.position.x + 40, FinalPlaceText.transform.position.y, FinalPlaceText.transform.position.z);
