@@ -15,7 +15,7 @@ public class Player : MonoBehaviour
     bool Right;
     public static bool Leftflag = true;
     public static bool Rightflag = true;
-    bool Onetime2 = true;
+    bool WallRunReady = true;
     bool ClimbCheck;
     bool timeCheck;
     bool LeftRight;
@@ -63,13 +63,13 @@ public class Player : MonoBehaviour
         
         Physics.IgnoreLayerCollision(8, 8);
         RaycastHit hit;
-        RaycastHit hit1;
+        RaycastHit hitForward;
         RaycastHit hitAhead;
         
-        if (Physics.Raycast(transform.position,Vector3.forward,out hit1, 200))
+        if (Physics.Raycast(transform.position,Vector3.forward,out hitForward, 200))
         {
             
-            if (NameContains("Building", hit1.collider.transform) && Vector3.Distance(transform.position, hit1.point) < 3 && Vector3.Distance(transform.position, hit1.point) > 1)
+            if (NameContains("Building", hitForward.collider.transform) && Vector3.Distance(transform.position, hitForward.point) < 3 && Vector3.Distance(transform.position, hitForward.point) > 1)
             {
                 if (!JumpCheckForward && !ClimbCheck)
                 {
@@ -79,7 +79,7 @@ public class Player : MonoBehaviour
                 }
                 
             }
-            else if(NameContains("Building", hit1.collider.transform) && Vector3.Distance(transform.position, hit1.point) < 0.6f)
+            else if(NameContains("Building", hitForward.collider.transform) && Vector3.Distance(transform.position, hitForward.point) < 0.6f)
             {
                 ClimbCheck = true;
                 wasclimb = true;
@@ -90,11 +90,11 @@ public class Player : MonoBehaviour
             
             if(Onetime)
             {
-                if(hit1.collider.gameObject.name == "SliderBoost 1" || hit1.collider.gameObject.name == "SliderBoost" ||
-                    hit1.collider.gameObject.name == "Slide" || hit1.collider.gameObject.name=="SliderBoost 2")
+                if(hitForward.collider.gameObject.name == "SliderBoost 1" || hitForward.collider.gameObject.name == "SliderBoost" ||
+                    hitForward.collider.gameObject.name == "Slide" || hitForward.collider.gameObject.name=="SliderBoost 2")
                 {
                     
-                    if (hit1.collider.gameObject.layer == 12 && Vector3.Distance(transform.position, hit1.point) < 5)
+                    if (hitForward.collider.gameObject.layer == 12 && Vector3.Distance(transform.position, hitForward.point) < 5)
                     {
                         Onetime = false;
                         _animator.SetTrigger("Jump Over");
@@ -107,10 +107,10 @@ public class Player : MonoBehaviour
                     }
                 }
                 
-            } if(Onetime && hit1.collider.gameObject.name == "MeshCollider" && hit1.collider.gameObject.layer == 13 && Vector3.Distance(transform.position, hit1.point) < 7)
+            } if(Onetime && hitForward.collider.gameObject.name == "MeshCollider" && hitForward.collider.gameObject.layer == 13 && Vector3.Distance(transform.position, hitForward.point) < 7)
             {
                 Onetime = false;
-                _rigidbody.AddForce(transform.up * Time.deltaTime * 10 * 1, ForceMode.Impulse);
+                _rigidbody.AddForce(transform.up * Time.deltaTime * 10, ForceMode.Impulse);
                 _animator.SetTrigger("Jump Over");
                 
                 _animator.SetFloat("Jump Over Float", Random.Range(3, 8));
@@ -120,7 +120,7 @@ public class Player : MonoBehaviour
                 }
                 IncSpeed(0.1f);
             }
-            else if(Onetime && hit1.collider.gameObject.name == "JumpBoost" && hit1.collider.gameObject.layer ==11 && Vector3.Distance(transform.position, hit1.point) < 2)
+            else if(Onetime && hitForward.collider.gameObject.name == "JumpBoost" && hitForward.collider.gameObject.layer ==11 && Vector3.Distance(transform.position, hitForward.point) < 2)
             {
                 
                 BoostJump();
@@ -207,36 +207,36 @@ public class Player : MonoBehaviour
             _animator.SetBool("Climb", false);
             _animator.SetBool("On Air", false);
         }
-        RaycastHit hit2;
+        RaycastHit hitSide;
         
-        if (Physics.Raycast(transform.position, Vector3.right, out hit2, 400))
+        if (Physics.Raycast(transform.position, Vector3.right, out hitSide, 400))
         {
             
-            if(hit2.collider.transform.parent.name == "Left" && Vector3.Distance(transform.position, hit2.point) < 1)
+            if(hitSide.collider.transform.parent.name == "Left" && Vector3.Distance(transform.position, hitSide.point) < 1)
             {
                 FogCollide();
             }
-            if (Left==false && NameContain("Building", hit2.collider.transform) && Vector3.Distance(transform.position, hit2.point) < 1)
+            if (Left==false && NameContain("Building", hitSide.collider.transform) && Vector3.Distance(transform.position, hitSide.point) < 1)
             {
                 
-                if (Onetime2)
+                if (WallRunReady)
                 {
                     Onetime = true;
                     Right = true;
                     LeftRight = true;
                     JumpCheck = true;
-                    Onetime2 = false;
+                    WallRunReady = false;
                     _animator.SetBool("On Air", true);
                     _animator.SetBool("Wall Run R",true);
                 }
                 _rigidbody.AddForce(-transform.up * 20 * Time.deltaTime);
                 _rigidbody.AddForce(transform.forward * Speed * Time.deltaTime);
             }
-            else if(Left==false &&NameContain("Building", hit2.collider.transform) && Vector3.Distance(transform.position, hit2.point) > 1 && LeftRight)
+            else if(Left==false &&NameContain("Building", hitSide.collider.transform) && Vector3.Distance(transform.position, hitSide.point) > 1 && LeftRight)
             {
                 Onetime = true;
                 Right = false;
-                Onetime2 = true;
+                WallRunReady = true;
                 LeftRight = false;
                 LeftRightJump();
                 if(!jumpright.isPlaying)
@@ -249,40 +249,40 @@ public class Player : MonoBehaviour
         else if(Right)
         {
             Right = false;
-            Onetime2 = true;
+            WallRunReady = true;
             LeftRight = false;
             LeftRightJump();
         }
 
-        if(Physics.Raycast(transform.position, -Vector3.right, out hit2, 400))
+        if(Physics.Raycast(transform.position, -Vector3.right, out hitSide, 400))
         {
-            if(hit2.collider.transform.parent.name == "Right" && Vector3.Distance(transform.position, hit2.point) < 1)
+            if(hitSide.collider.transform.parent.name == "Right" && Vector3.Distance(transform.position, hitSide.point) < 1)
             {
                 FogCollide();
             }
-            if(Right==false && NameContain("Building",hit2.collider.transform) && Vector3.Distance(transform.position, hit2.point) < 1)
+            if(Right==false && NameContain("Building",hitSide.collider.transform) && Vector3.Distance(transform.position, hitSide.point) < 1)
             {
                 
 
-                if (Onetime2)
+                if (WallRunReady)
                 {
                     Onetime = true;
                     Left = true;
                     LeftRight = true;
                     JumpCheck = true;
-                    Onetime2 = false;
+                    WallRunReady = false;
                     _animator.SetBool("On Air", true);
                     _animator.SetBool("Wall Run L", true);
                 }
                 _rigidbody.AddForce(-transform.up * 20 * Time.deltaTime);
                 _rigidbody.AddForce(transform.forward * Speed*Time.deltaTime);
             }
-            else if (Right == false && NameContain("Building", hit2.collider.transform) && Vector3.Distance(transform.position, hit2.point) > 1 && LeftRight)
+            else if (Right == false && NameContain("Building", hitSide.collider.transform) && Vector3.Distance(transform.position, hitSide.point) > 1 && LeftRight)
             {
                 Onetime = true;
                 Left = false;
                 LeftRight = false;
-                Onetime2 = true;
+                WallRunReady = true;
                 LeftRightJump();
                 if(!jumpleft.isPlaying)
                 {
@@ -294,7 +294,7 @@ public class Player : MonoBehaviour
         {
             Left = false;
             LeftRight = false;
-            Onetime2 = true;
+            WallRunReady = true;
             LeftRightJump();
         }
         if (timeCheck)
@@ -436,12 +436,12 @@ public class Player : MonoBehaviour
         Tempdistance.Clear();
         SpawnPositions.Clear();
         Spawns.Clear();
-        GameObject[] spaws = GameObject.FindGameObjectsWithTag("Respawn");
-        for (int i = 0; i < spaws.Length; i++)
+        GameObject[] respawns = GameObject.FindGameObjectsWithTag("Respawn");
+        for (int i = 0; i < respawns.Length; i++)
         {
-            for (int j = 0; j < spaws[i].transform.childCount; j++)
+            for (int j = 0; j < respawns[i].transform.childCount; j++)
             {
-                Spawns.Add(spaws[i].transform.GetChild(j).gameObject);
+                Spawns.Add(respawns[i].transform.GetChild(j).gameObject);
             }
            
         }
@@ -462,10 +462,10 @@ public class Player : MonoBehaviour
     }
     public void ChangeCH()
     {
-        GameObject temp = Instantiate(players[PlayerPrefs.GetInt("Selected")].gameObject, transform.GetChild(0).transform, false);
+        GameObject model = Instantiate(players[PlayerPrefs.GetInt("Selected")].gameObject, transform.GetChild(0).transform, false);
         Destroy(transform.GetChild(0).GetChild(1).gameObject);
-        lefthand = temp.transform.Find("mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:LeftShoulder/mixamorig:LeftArm/mixamorig:LeftForeArm/mixamorig:LeftHand").gameObject;
-        righthand = temp.transform.Find("mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:RightShoulder/mixamorig:RightArm/mixamorig:RightForeArm/mixamorig:RightHand").gameObject;
+        lefthand = model.transform.Find("mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:LeftShoulder/mixamorig:LeftArm/mixamorig:LeftForeArm/mixamorig:LeftHand").gameObject;
+        righthand = model.transform.Find("mixamorig:Hips/mixamorig:Spine/mixamorig:Spine1/mixamorig:Spine2/mixamorig:RightShoulder/mixamorig:RightArm/mixamorig:RightForeArm/mixamorig:RightHand").gameObject;
         Instantiate(Breclets[PlayerPrefs.GetInt("Selectedbrec")].gameObject, lefthand.transform, false);
         Instantiate(Breclets[PlayerPrefs.GetInt("Selectedbrec")].gameObject, righthand.transform, false);
         

@@ -9,7 +9,7 @@ public class Enemy : MonoBehaviour
     float multiplier = 1;
     float MoveSpeed = 1;
     bool Onetime = true;
-    bool Onetime2 = true;
+    bool WallRunReady = true;
     public GameObject player;
     bool JumpCheck = false;
     bool JumpCheckForward = false;
@@ -39,10 +39,10 @@ public class Enemy : MonoBehaviour
             return;
         }
         Physics.IgnoreLayerCollision(8,8, true);
-        RaycastHit hit, hit2, hitAhead;
-        if (Physics.Raycast(transform.position, Vector3.forward, out hit2, 200))
+        RaycastHit hit, hitForward, hitAhead;
+        if (Physics.Raycast(transform.position, Vector3.forward, out hitForward, 200))
         {
-            if(NameContains("Building", hit2.collider.transform) && Vector3.Distance(transform.position, hit2.point) <3 && Vector3.Distance(transform.position, hit2.point) > 1)
+            if(NameContains("Building", hitForward.collider.transform) && Vector3.Distance(transform.position, hitForward.point) <3 && Vector3.Distance(transform.position, hitForward.point) > 1)
             {
                 if (!JumpCheckForward && !ClimbCheck)
                 {
@@ -50,13 +50,13 @@ public class Enemy : MonoBehaviour
                     JumpCheckForward = true;
                 }
             }
-            else if (NameContains("Building", hit2.collider.transform) && Vector3.Distance(transform.position, hit2.point) < 0.6f)
+            else if (NameContains("Building", hitForward.collider.transform) && Vector3.Distance(transform.position, hitForward.point) < 0.6f)
             {
                 ClimbCheck = true;
                 _rigidbody.velocity = transform.up * 200 * Time.deltaTime;
                 _animator.SetBool("Climb", true);
             }
-            if (Onetime && hit2.collider.gameObject.name == "Slide" && hit2.collider.gameObject.layer == 12 && Vector3.Distance(transform.position,hit2.point)<5)
+            if (Onetime && hitForward.collider.gameObject.name == "Slide" && hitForward.collider.gameObject.layer == 12 && Vector3.Distance(transform.position,hitForward.point)<5)
             {
                 Onetime = false;
                 _animator.SetTrigger("Jump Over");
@@ -64,15 +64,15 @@ public class Enemy : MonoBehaviour
                 IncSpeed(0.05f);
 
             }
-            else if (Onetime && hit2.collider.gameObject.name == "MeshCollider" && hit2.collider.gameObject.layer == 13 && Vector3.Distance(transform.position, hit2.point) < 7)
+            else if (Onetime && hitForward.collider.gameObject.name == "MeshCollider" && hitForward.collider.gameObject.layer == 13 && Vector3.Distance(transform.position, hitForward.point) < 7)
             {
                 Onetime = false;
-                _rigidbody.AddForce(transform.up * Time.deltaTime * 10f*1, ForceMode.Impulse);
+                _rigidbody.AddForce(transform.up * Time.deltaTime * 10f, ForceMode.Impulse);
                 _animator.SetTrigger("Jump Over");
                 _animator.SetFloat("Jump Over Float", UnityEngine.Random.Range(3, 8));
                 IncSpeed(0.05f);
             }
-            else if(Onetime && hit2.collider.gameObject.name == "JumpBoost" && hit2.collider.gameObject.layer == 11 && Vector3.Distance(transform.position, hit2.point) < 2)
+            else if(Onetime && hitForward.collider.gameObject.name == "JumpBoost" && hitForward.collider.gameObject.layer == 11 && Vector3.Distance(transform.position, hitForward.point) < 2)
             {
                 BoostJump();
             }
@@ -149,13 +149,13 @@ public class Enemy : MonoBehaviour
         {
             if (!Left && NameContain("Building", hit.collider.transform) && Vector3.Distance(transform.position, hit.point) < 1)
             {
-                if (Onetime2)
+                if (WallRunReady)
                 {
                     Onetime = true;
                     Right = true;
                     LeftRight = true;
                     JumpCheck = true;
-                    Onetime2 = false;
+                    WallRunReady = false;
                     _animator.SetBool("On Air", true);
                     _animator.SetBool("Wall Run R", true);
                 }
@@ -166,7 +166,7 @@ public class Enemy : MonoBehaviour
             {
                 Onetime = true;
                 Right = false;
-                Onetime2 = true;
+                WallRunReady = true;
                 LeftRight = false;
                 LeftRightJump();
             }
@@ -174,7 +174,7 @@ public class Enemy : MonoBehaviour
         else if (Right)
         {
             Right = false;
-            Onetime2 = true;
+            WallRunReady = true;
             LeftRight = false;
             LeftRightJump();
         }
@@ -182,13 +182,13 @@ public class Enemy : MonoBehaviour
         {
             if (!Right && NameContain("Building", hit.collider.transform) && Vector3.Distance(transform.position, hit.point) < 1)
             {
-                if (Onetime2)
+                if (WallRunReady)
                 {
                     Onetime = true;
                     Left = true;
                     LeftRight = true;
                     JumpCheck = true;
-                    Onetime2 = false;
+                    WallRunReady = false;
                     _animator.SetBool("On Air", true);
                     _animator.SetBool("Wall Run L", true);
                 }
@@ -200,7 +200,7 @@ public class Enemy : MonoBehaviour
                 Onetime = true;
                 Left = false;
                 LeftRight = false;
-                Onetime2 = true;
+                WallRunReady = true;
                 LeftRightJump();
             }
         }
@@ -208,7 +208,7 @@ public class Enemy : MonoBehaviour
         {
             Left = false;
             LeftRight = false;
-            Onetime2 = true;
+            WallRunReady = true;
             LeftRightJump();
         }
         if (timeCheck)
@@ -260,12 +260,12 @@ public class Enemy : MonoBehaviour
         }
         if (Onetime)
         {
-            var a = UnityEngine.Random.Range(0, 5);
-            if (a == 1)
+            var side = UnityEngine.Random.Range(0, 5);
+            if (side == 1)
             {
                 _rigidbody.AddForce(transform.right * Speed * 12 * Time.deltaTime);
             }
-            if (a == 2)
+            if (side == 2)
             {
                 _rigidbody.AddForce(-transform.right * Speed * 12 * Time.deltaTime);
             }
