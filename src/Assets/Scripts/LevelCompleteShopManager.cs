@@ -27,9 +27,9 @@ public class LevelCompleteShopManager : MonoBehaviour
     public bool[] select = new bool[9];
     int[] coinsNumbers = { 5, 10, 15, 20, 25 };
     int KeysLeft = 3;
-    bool on = true;
+    bool showBest = true;
     bool skin, trail;
-    int numb;
+    int coinNum;
     int get3xCount = 0;
     void Start()
     {
@@ -66,7 +66,7 @@ public class LevelCompleteShopManager : MonoBehaviour
         if (subShopPanel.activeSelf)
         {
             Time.timeScale = 1;
-            if (on)
+            if (showBest)
             {
                 if (trail)
                 {
@@ -80,7 +80,7 @@ public class LevelCompleteShopManager : MonoBehaviour
                     BestSkin.SetActive(true);
 
                 }
-                on = false;
+                showBest = false;
                 players[PlayerPrefs.GetInt("UnlockedCH")].GetComponent<Animator>().SetTrigger("PreviewTrail");
 
             }
@@ -118,7 +118,7 @@ public class LevelCompleteShopManager : MonoBehaviour
                 }
                 else
                 {
-                    numb = num;
+                    coinNum = num;
                     StartCoroutine(OnCoin());
                     Buttons[num].transform.GetChild(0).GetComponent<Animator>().SetBool("unlock", true);
                     PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins") + int.Parse(Buttons[num].transform.GetChild(1).GetChild(0).gameObject.GetComponent<Text>().text));
@@ -152,24 +152,20 @@ public class LevelCompleteShopManager : MonoBehaviour
     {
         yield return new WaitForSeconds(0.5f);
         Coinstext.text = "" + PlayerPrefs.GetInt("Coins");
-        Buttons[numb].transform.GetChild(1).gameObject.SetActive(true);
-        Buttons[numb].transform.GetChild(1).gameObject.SetActive(true);
-        Buttons[numb].transform.GetChild(1).gameObject.SetActive(true);
-        Buttons[numb].transform.GetChild(1).gameObject.GetComponent<Animator>().Rebind();
-        Buttons[numb].transform.GetChild(1).gameObject.GetComponent<Animator>().enabled = true;
-        Buttons[numb].transform.GetChild(1).gameObject.GetComponent<Animator>().Play(0);
-        Buttons[numb].GetComponent<Button>().interactable = false;
+        Buttons[coinNum].transform.GetChild(1).gameObject.SetActive(true);
+        Buttons[coinNum].transform.GetChild(1).gameObject.GetComponent<Animator>().Rebind();
+        Buttons[coinNum].transform.GetChild(1).gameObject.GetComponent<Animator>().enabled = true;
+        Buttons[coinNum].transform.GetChild(1).gameObject.GetComponent<Animator>().Play(0);
+        Buttons[coinNum].GetComponent<Button>().interactable = false;
         yield return new WaitForSeconds(0.7f);
-        if (Buttons[numb].transform.GetChild(1).gameObject.GetComponent<CanvasGroup>().alpha == 0)
+        if (Buttons[coinNum].transform.GetChild(1).gameObject.GetComponent<CanvasGroup>().alpha == 0)
         {
             Coinstext.text = "" + PlayerPrefs.GetInt("Coins");
-            Buttons[numb].transform.GetChild(1).gameObject.SetActive(true);
-            Buttons[numb].transform.GetChild(1).gameObject.SetActive(true);
-            Buttons[numb].transform.GetChild(1).gameObject.SetActive(true);
-            Buttons[numb].transform.GetChild(1).gameObject.GetComponent<Animator>().Rebind();
-            Buttons[numb].transform.GetChild(1).gameObject.GetComponent<Animator>().enabled = true;
-            Buttons[numb].transform.GetChild(1).gameObject.GetComponent<Animator>().Play(0);
-            Buttons[numb].GetComponent<Button>().interactable = false;
+            Buttons[coinNum].transform.GetChild(1).gameObject.SetActive(true);
+            Buttons[coinNum].transform.GetChild(1).gameObject.GetComponent<Animator>().Rebind();
+            Buttons[coinNum].transform.GetChild(1).gameObject.GetComponent<Animator>().enabled = true;
+            Buttons[coinNum].transform.GetChild(1).gameObject.GetComponent<Animator>().Play(0);
+            Buttons[coinNum].GetComponent<Button>().interactable = false;
         }
     }
     public void Back()
